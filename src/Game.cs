@@ -114,10 +114,10 @@ public class Game
         _gameObjects.Add("HUD", new Hud());
         // Creating Projectiles
         // For Respawn projectiles
-        _gameObjects.Add("Sword_Red", new Projectile(new Vector2f(),shotDirection.Right, "Sword_Red", new Vector2f(0.2f, 0.2f), false, ProjectileCollisionType.RemainOnCollision, _gameObjects["Player2"]));
+        _gameObjects.Add("Sword_Red", new Projectile(new Vector2f(),shotDirection.Right, "Sword_Red", new Vector2f(0.2f, 0.2f), false, ProjectileCollisionType.RemainOnCollision, [_gameObjects["Player2"]]));
         // Each thrown sword can only hit the opposing player, so the red sword targets Player2 and
         // the blue one Player1.
-        _gameObjects.Add("Sword_Blue", new Projectile(new Vector2f(),shotDirection.Left, "Sword_Blue", new Vector2f(0.2f, 0.2f), false, ProjectileCollisionType.RemainOnCollision, _gameObjects["Player1"]));
+        _gameObjects.Add("Sword_Blue", new Projectile(new Vector2f(),shotDirection.Left, "Sword_Blue", new Vector2f(0.2f, 0.2f), false, ProjectileCollisionType.RemainOnCollision, [_gameObjects["Player1"]]));
         GameObject[] PlayerArray = [_gameObjects["Player1"], _gameObjects["Player2"]];
         // Fixed pool of 30 arrows reused by both traps; names "Arrow0".."Arrow29" must match the
         // loop bounds in the trap actions.
@@ -182,12 +182,12 @@ public class Game
         // toward -1.
         _gameObjects.Add("ExitTrigger_Red",
             new Object("ExitTrigger_Red", true, new Vector2f(-32, 0), new Vector2f(32, 640),
-                _gameObjects["Player1"], new Action<int>((index) => { TransitionStage(-1); } )));
+                [_gameObjects["Player1"]], new Action<int>((index) => { TransitionStage(-1); } )));
         // Blue's exit sits at x 960, the right view edge, and only Player2 triggers it, moving one
         // stage toward 7.
         _gameObjects.Add("ExitTrigger_Blue",
             new Object("ExitTrigger_Blue", true, new Vector2f(640 + 320, 0), new Vector2f(32, 640),
-                _gameObjects["Player2"], new Action<int>((index) => { TransitionStage(1); } )));
+                [_gameObjects["Player2"]], new Action<int>((index) => { TransitionStage(1); } )));
         // Creating collisionhandler
         _collisionHandler = new CollisionHandler(ref _gameObjects);
         // Applying spawn position
@@ -339,7 +339,7 @@ public class Game
             if (TempTileMap != null)
             {
                 // Only the tilemap matching the current index supplies spawn points.
-                if (TempTileMap.CurrentTileMapIndex == currentTilemapIndex)
+                if (TempTileMap.TilemapIndex == currentTilemapIndex)
                 {
                     _gameObjects["Player1"].Sprite.Position = _spawnPositions[TempTileMap.LevelName + "_Red"];
                     _gameObjects["Player2"].Sprite.Position = _spawnPositions[TempTileMap.LevelName + "_Blue"];

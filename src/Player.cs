@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SFML.Graphics;
-using SFML.Graphics.Glsl;
 using SFML.System;
 using SFML.Window;
 
