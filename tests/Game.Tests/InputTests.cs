@@ -21,14 +21,14 @@ public class InputTests
     public void PlayersRunAndJumpWithTheirOwnKeys()
     {
         using var run = new GameRun();
-        run.StandOnFloor(700, 200);
+        run.StandOnFloor(860, 700);
         float floor = run.Blue.Sprite.Position.Y;
 
         // 2 px per 1/60 s for a quarter second.
         run.Hold(Keyboard.Key.D, 60);
         run.Hold(Keyboard.Key.Numpad4, 60);
-        Assert.InRange(run.Blue.Sprite.Position.X, 228, 232);
-        Assert.InRange(run.Red.Sprite.Position.X, 668, 672);
+        Assert.InRange(run.Blue.Sprite.Position.X, 728, 732);
+        Assert.InRange(run.Red.Sprite.Position.X, 828, 832);
 
         run.Hold(Keyboard.Key.W, 60);
         run.Hold(Keyboard.Key.Numpad8, 1);

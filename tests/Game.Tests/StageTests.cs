@@ -8,13 +8,13 @@ public class StageTests
     public void FloorCarriesPlayersAndWallStopsThemFromTheSide()
     {
         using var run = new GameRun();
-        run.StandOnFloor(860, 300);
+        run.StandOnFloor(860, 100);
         float floor = run.Blue.Sprite.Position.Y;
         Assert.InRange(floor, 585, 592);
 
-        // The wall pillar stands at x 416 to 448; the collider reaches 12.5 to each side.
+        // The wall pillar stands at x 192 to 224; the collider reaches 12.5 to each side.
         run.Hold(Keyboard.Key.D, 480);
-        Assert.InRange(run.Blue.Sprite.Position.X, 395, 404);
+        Assert.InRange(run.Blue.Sprite.Position.X, 172, 180);
         Assert.InRange(run.Blue.Sprite.Position.Y, floor - 3, floor + 3);
     }
 
