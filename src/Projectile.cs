@@ -101,7 +101,7 @@ internal class Projectile : GameObject
                 break;
         }
         Collider.ColliderArea.Width = Sprite.GetGlobalBounds().Width;
-        Collider.ColliderArea.Height = Sprite.GetGlobalBounds().Width;
+        Collider.ColliderArea.Height = Sprite.GetGlobalBounds().Height;
 
     }
 
@@ -183,7 +183,7 @@ internal class Projectile : GameObject
                 break;
         }
         Collider.ColliderArea.Width = Sprite.GetGlobalBounds().Width;
-        Collider.ColliderArea.Height = Sprite.GetGlobalBounds().Width;
+        Collider.ColliderArea.Height = Sprite.GetGlobalBounds().Height;
 
     }
 }

@@ -29,6 +29,8 @@ public class StageTests
         while (!((Projectile)run["Arrow0"]).IsActive && frames++ < 240)
             run.Step(1);
         Assert.Equal(5, Enumerable.Range(0, 30).Count(i => run["Arrow" + i].IsActive));
+        FloatRect arrow = run["Arrow0"].Sprite.GetGlobalBounds();
+        Assert.Equal((arrow.Width, arrow.Height), (run["Arrow0"].Collider.ColliderArea.Width, run["Arrow0"].Collider.ColliderArea.Height));
 
         // Arrows fall 4 px each 1/60 s from y 32, and vanish at the bottom edge, y 624.
         run.Step(600);

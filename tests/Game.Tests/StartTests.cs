@@ -16,6 +16,10 @@ public class StartTests
         Assert.Equal((3, "Temple"), (shown.TilemapIndex, shown.LevelName));
         Assert.Equal((860f, 100f), (run.Red.Sprite.Position.X, run.Red.Sprite.Position.Y));
         Assert.Equal((100f, 100f), (run.Blue.Sprite.Position.X, run.Blue.Sprite.Position.Y));
+        // A projectile's hit box is its drawn box, turned with it: the falling arrow is tall.
+        Assert.All(new[] { run["Arrow0"], run["Sword_Red"] }, projectile => Assert.Equal(
+            (projectile.Sprite.GetGlobalBounds().Width, projectile.Sprite.GetGlobalBounds().Height),
+            (projectile.Collider.ColliderArea.Width, projectile.Collider.ColliderArea.Height)));
 
         run.Step(480);
         // Both players stand on the floor's top at y 608: the collider (35 high) is centred.
