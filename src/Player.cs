@@ -207,6 +207,9 @@ internal class Player : GameObject
             {
                 if (HasSword)
                 {
+                    // A new block plays from its first frame; a held one runs on.
+                    if (!IsBlocking)
+                        _animationTime = 0;
                     currentAnimation = AnimationList.Blocking;
                     _animationSpeed = 20;
                     PlayerRigidbody.ObjectVelocity.X = 0;
