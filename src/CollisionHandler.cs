@@ -38,7 +38,8 @@ internal class CollisionHandler
             
             // Trigger colliders are updated after tile resolution for the same entry, so enter,
             // exit and stay checks see positions corrected this frame when they follow the map.
-            if (item.Value.Collider != null)
+            // Inactive objects, such as parked projectiles and podium traps, trigger nothing.
+            if (item.Value.Collider != null && item.Value.IsActive)
                 item.Value.Collider.Update(deltaTime);
         }
     }

@@ -314,6 +314,9 @@ public class Game
         else
         {
             ((Hud)_gameObjects["HUD"]).TriggerVictory(currentTilemapIndex);
+            // The game is over, so neither exit leads on from the podium.
+            _gameObjects["ExitTrigger_Red"].SetActive(false);
+            _gameObjects["ExitTrigger_Blue"].SetActive(false);
         }
         #endregion
         _stagetransition = false;

@@ -21,15 +21,16 @@ public class InputTests
     public void PlayersRunAndJumpWithTheirOwnKeys()
     {
         using var run = new GameRun();
-        run.StandOnFloor(860, 700);
+        run.StandOnFloor(860, 470);
         float floor = run.Blue.Sprite.Position.Y;
 
         // 2 px per 1/60 s for a quarter second.
         run.Hold(Keyboard.Key.D, 60);
         run.Hold(Keyboard.Key.Numpad4, 60);
-        Assert.InRange(run.Blue.Sprite.Position.X, 728, 732);
+        Assert.InRange(run.Blue.Sprite.Position.X, 498, 502);
         Assert.InRange(run.Red.Sprite.Position.X, 828, 832);
 
+        // Blue jumps at x 500, through where idle projectiles wait unseen.
         run.Hold(Keyboard.Key.W, 60);
         run.Hold(Keyboard.Key.Numpad8, 1);
         run.Step(60);
@@ -38,6 +39,7 @@ public class InputTests
         run.Step(240);
         Assert.InRange(run.Blue.Sprite.Position.Y, floor - 3, floor + 3);
         Assert.InRange(run.Red.Sprite.Position.Y, floor - 3, floor + 3);
+        Assert.False(run.Blue.IsDead);
     }
 
     [Fact]

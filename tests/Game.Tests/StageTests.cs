@@ -76,6 +76,12 @@ public class StageTests
         Assert.Same(texts[victory == "Blue Victory" ? 0 : 1], Assert.Single(shapes));
         Assert.False(run["Temple_Trap1_Blue"].IsActive || run["Temple_Trap1_Red"].IsActive);
         run.Draw();
+
+        // Whoever holds momentum, walking into its exit again leads nowhere.
+        run.Red.Sprite.Position = new Vector2f(-10, 300);
+        run.Blue.Sprite.Position = new Vector2f(970, 300);
+        run.Step(1);
+        Assert.Equal(((TileMap)run[podium]).TilemapIndex, run.Game.currentTilemapIndex);
     }
 
     [Fact]
