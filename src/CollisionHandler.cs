@@ -136,8 +136,8 @@ internal class CollisionHandler
     /// biased toward side hits, then maps the angle to degrees in (0, 360].
     /// </summary>
     public static Direction GetDirection(Manifold m, Player player) {
-        float AspectRation = player.Collider.ColliderArea.Width / player.Collider.ColliderArea.Height;
-        m._normal.Y *= AspectRation;
+        float AspectRatio = player.Collider.ColliderArea.Width / player.Collider.ColliderArea.Height;
+        m._normal.Y *= AspectRatio;
         float angle = System.MathF.Atan2(m._normal.Y, m._normal.X);
         float ZeroToTwoPie = angle * (180 / System.MathF.PI);
         // An angle of exactly 0 becomes 360 and falls into the Left range.

@@ -22,7 +22,7 @@ public class Game
     /// Frames longer than 0.05 s (below 20 fps) skip simulation so a stall cannot teleport objects
     /// through walls or triggers.
     /// </summary>
-    private float _lagFrameCuttoff = 0.05f;
+    private float _lagFrameCutoff = 0.05f;
     public bool _stagetransition = false;
     private InputManager Inputmanager = InputManager.Instance;
     private AssetManager Assetmanager = AssetManager.Instance;
@@ -146,7 +146,7 @@ public class Game
                                 break;
                             if (!tempProjectile.IsActive)
                             {
-                                tempProjectile.SpawnExisitingProjectile(ArrowSpawn[SpawnCounter],shotDirection.Down);
+                                tempProjectile.SpawnExistingProjectile(ArrowSpawn[SpawnCounter],shotDirection.Down);
                                 tempProjectile.SetActive(true);
                                 SpawnCounter++;
 
@@ -171,7 +171,7 @@ public class Game
                                 break;
                             if (!tempProjectile.IsActive)
                             {
-                                tempProjectile.SpawnExisitingProjectile(ArrowSpawn[SpawnCounter],shotDirection.Down);
+                                tempProjectile.SpawnExistingProjectile(ArrowSpawn[SpawnCounter],shotDirection.Down);
                                 tempProjectile.SetActive(true);
                                 SpawnCounter++;
                             }
@@ -219,7 +219,7 @@ public class Game
     {
         // Game time still advances on skipped lag frames.
         gameTime += deltaTime;
-        if (deltaTime > _lagFrameCuttoff)
+        if (deltaTime > _lagFrameCutoff)
             return;
         // Check Constraints of screen
         EnforceConstraints();

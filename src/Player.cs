@@ -139,11 +139,11 @@ internal class Player : GameObject
         {
             if (Sprite.Scale.X > 0)
             {
-                ((Projectile)Game._gameObjects["Sword_" + PlayerColor]).SpawnExisitingProjectile(new Vector2f(Sprite.Position.X + Sprite.GetGlobalBounds().Width / 2, Sprite.Position.Y - Sprite.GetGlobalBounds().Height / 4), shotDirection.Right);
+                ((Projectile)Game._gameObjects["Sword_" + PlayerColor]).SpawnExistingProjectile(new Vector2f(Sprite.Position.X + Sprite.GetGlobalBounds().Width / 2, Sprite.Position.Y - Sprite.GetGlobalBounds().Height / 4), shotDirection.Right);
             }
             else
             {
-                ((Projectile)Game._gameObjects["Sword_" + PlayerColor]).SpawnExisitingProjectile(new Vector2f(Sprite.Position.X - Sprite.GetGlobalBounds().Width / 2, Sprite.Position.Y - Sprite.GetGlobalBounds().Height / 4), shotDirection.Left);
+                ((Projectile)Game._gameObjects["Sword_" + PlayerColor]).SpawnExistingProjectile(new Vector2f(Sprite.Position.X - Sprite.GetGlobalBounds().Width / 2, Sprite.Position.Y - Sprite.GetGlobalBounds().Height / 4), shotDirection.Left);
             }
             Game._gameObjects["Sword_" + PlayerColor].SetActive(true);
         };

@@ -147,7 +147,7 @@ internal class Projectile : GameObject
     /// Both velocity axes are cleared first so the previous direction does not carry over. Only the
     /// new direction's axis gets speed.
     /// </summary>
-    public void SpawnExisitingProjectile(Vector2f spawnPosition, shotDirection shotDirection)
+    public void SpawnExistingProjectile(Vector2f spawnPosition, shotDirection shotDirection)
     {
         _spawnPosition = spawnPosition;
         _shotDirection = shotDirection;
