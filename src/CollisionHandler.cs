@@ -139,23 +139,23 @@ internal class CollisionHandler
         float AspectRatio = player.Collider.ColliderArea.Width / player.Collider.ColliderArea.Height;
         m._normal.Y *= AspectRatio;
         float angle = System.MathF.Atan2(m._normal.Y, m._normal.X);
-        float ZeroToTwoPie = angle * (180 / System.MathF.PI);
+        float AngleInDegrees = angle * (180 / System.MathF.PI);
         // An angle of exactly 0 becomes 360 and falls into the Left range.
-        if (ZeroToTwoPie <= 0) ZeroToTwoPie += 360;
+        if (AngleInDegrees <= 0) AngleInDegrees += 360;
         
 
         // Because screen Y grows downward, 40 to 135 degrees means the player is below the tile;
         // 195 to 330 means above it, which is Top.
-        if (ZeroToTwoPie > 40f && ZeroToTwoPie <= 135f) {
+        if (AngleInDegrees > 40f && AngleInDegrees <= 135f) {
             return Direction.Bottom;
         }
-        else if (ZeroToTwoPie > 135f && ZeroToTwoPie <= 195f) {
+        else if (AngleInDegrees > 135f && AngleInDegrees <= 195f) {
             return Direction.Right;
         }
-        else if (ZeroToTwoPie > 195f && ZeroToTwoPie <= 330f) {
+        else if (AngleInDegrees > 195f && AngleInDegrees <= 330f) {
             return Direction.Top;
         }
-        else if (ZeroToTwoPie > 330f && ZeroToTwoPie <= 360f) {
+        else if (AngleInDegrees > 330f && AngleInDegrees <= 360f) {
             return Direction.Left;
         }
         else {

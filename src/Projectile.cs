@@ -14,7 +14,7 @@ internal class Projectile : GameObject
     private Vector2f _spawnPosition;
     private shotDirection _shotDirection;
 
-    public bool Setactive = false;
+    public bool WasActive = false;
 
     public ProjectileCollisionType? ProjectileCollisionType = null;
 
@@ -107,29 +107,29 @@ internal class Projectile : GameObject
 
     public override void Update(float deltaTime)
     {
-        // If it gets unactive, move it off screen
+        // If it gets inactive, park it at _inactivePosition
         if (!IsActive)
         {
             Sprite.Position = _inactivePosition;
-            // Setactive records IsActive from the last Update. A change from false to true is how
+            // WasActive records IsActive from the last Update. A change from false to true is how
             // a new spawn is detected.
-            Setactive = IsActive;
+            WasActive = IsActive;
         }
         else
         {
             // IF it does this will trigger 1 frame after phase
-            if (!(Setactive == IsActive))
+            if (!(WasActive == IsActive))
             {
                 // _spawnPosition must be set before SetActive(true), which is the order Player's
                 // ThrowSword uses.
                 Sprite.Position = _spawnPosition;
-                Setactive = IsActive;
+                WasActive = IsActive;
             }
 
             Collider.Update(deltaTime);
             _projectileRigidbody.Update(deltaTime);
         }
-        // This runs in both states, so a parked projectile's collider follows it off-screen.
+        // This runs in both states, so a parked projectile's collider waits with it.
         Collider.UpdateColliderposition(Sprite.Position);
     }
 
